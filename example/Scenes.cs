@@ -20,13 +20,19 @@ public static class Scenes
     public static void Level()
     {
         // Corridor from the exit (z -3) to the doorway (z 30), the creature's room behind it.
-        Box("Floor", "Blue Surface", new Vector3(0, -1, 22), new Vector3(10, 1, 54));
-        Box("Left Wall", "Green Surface", new Vector3(-4.25f, 0, 22), new Vector3(0.5f, 4, 54));
-        Box("Right Wall", "Yellow Surface", new Vector3(4.25f, 0, 22), new Vector3(0.5f, 4, 54));
-        Box("Back Wall", "Green Surface", new Vector3(0, 0, -3.75f), new Vector3(8, 4, 0.5f));
-        Box("Room Wall Left", "Red Surface", new Vector3(-2.5f, 0, 30), new Vector3(3, 4, 0.5f));
-        Box("Room Wall Right", "Red Surface", new Vector3(2.5f, 0, 30), new Vector3(3, 4, 0.5f));
-        Box("End Wall", "Red Surface", new Vector3(0, 0, 48.25f), new Vector3(8, 4, 0.5f));
+        foreach ((string name, string tag, Vector3 position, Vector3 size) in new[]
+        {
+            ("Floor", "Blue Surface", new Vector3(0, -1, 22), new Vector3(10, 1, 54)),
+            ("Left Wall", "Green Surface", new Vector3(-4.25f, 0, 22), new Vector3(0.5f, 4, 54)),
+            ("Right Wall", "Yellow Surface", new Vector3(4.25f, 0, 22), new Vector3(0.5f, 4, 54)),
+            ("Back Wall", "Green Surface", new Vector3(0, 0, -3.75f), new Vector3(8, 4, 0.5f)),
+            ("Room Wall Left", "Red Surface", new Vector3(-2.5f, 0, 30), new Vector3(3, 4, 0.5f)),
+            ("Room Wall Right", "Red Surface", new Vector3(2.5f, 0, 30), new Vector3(3, 4, 0.5f)),
+            ("End Wall", "Red Surface", new Vector3(0, 0, 48.25f), new Vector3(8, 4, 0.5f)),
+        })
+        {
+            Box(name, tag, position, size).AddComponent<PointMetaData>();
+        }
         for (int i = 0; i < 4; i++)
         {
             Make("Package Point", new Vector3(i % 2 == 0 ? -2 : 2, 0, 6 + 4 * i)).tag = "PackagePoint";

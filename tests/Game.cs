@@ -19,6 +19,21 @@ public static class Game
         Host.Open(level);
     }
 
+    // The level after its boot sequence, with the player's movement free.
+    public static Mechanics Live()
+    {
+        Open("Level");
+        Run("wait 16");
+        return Find<Mechanics>();
+    }
+
+    public static void Place(Vector3 position, float yaw)
+    {
+        Mechanics player = Find<Mechanics>();
+        player.transform.position = position;
+        player.transform.eulerAngles = new Vector3(0, yaw, 0);
+    }
+
     public static void Run(params string[] lines)
     {
         foreach (string line in lines)
