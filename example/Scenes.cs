@@ -117,8 +117,8 @@ public static class Scenes
         VolumeBlend blend = volume.AddComponent<VolumeBlend>();
         blend.targetVolume = volume.AddComponent<Volume>();
         blend.targetCamera = camera;
-        blend.safeDistance = 2;
-        blend.minimumDistance = 4;
+        blend.safeDistance = 3;
+        blend.minimumDistance = 5;
         blend.maximumDistance = 20;
 
         AudioRandomizer hum = Sound("Hum", null, true).gameObject.AddComponent<AudioRandomizer>();

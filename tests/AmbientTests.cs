@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,5 +24,59 @@ public class AmbientTests
         Game.Find<Mechanics>().transform.eulerAngles = new Vector3(0, 180, 0);
         Game.Run("wait 0.1");
         Assert.False(package.visible);
+    }
+
+    [Fact]
+    public void FootstepsFollowTheWalk()
+    {
+        Mechanics player = Game.Live();
+        AudioSource footsteps = Game.Find<AudioMovementLinkage>().audioSource;
+        Game.Place(new Vector3(0, 0, 5), 0);
+        Game.Run("hold W LeftShift 1");
+        Assert.True(footsteps.volume > 0.3f);
+        Assert.InRange(footsteps.pitch, 1.2f, 2);
+        Game.Run("wait 3");
+        Assert.True(footsteps.volume < 0.05f);
+        Assert.Equal(1, footsteps.pitch, 1);
+    }
+
+    [Fact]
+    public void BlockedCreatureSoundsAreMuffledAndClearAgain()
+    {
+        Mechanics player = Game.Live();
+        AudioLowPassFilter hunt = Game.Find<EnemyAI>().huntAudio.GetComponent<AudioLowPassFilter>();
+        Assert.InRange(hunt.cutoffFrequency, 500 / 43f - 1, 500 / 41f + 1);
+        Game.Place(new Vector3(0, 0, 36), 0);
+        Game.Run("wait 3");
+        Assert.True(hunt.cutoffFrequency > 4900);
+    }
+
+    [Fact]
+    public void HumDriftsWithinItsRanges()
+    {
+        Game.Live();
+        AudioSource hum = Game.Find<AudioRandomizer>().GetComponent<AudioSource>();
+        float volume = hum.volume;
+        Assert.InRange(volume, 0.2f, 0.6f);
+        Assert.InRange(hum.pitch, 0.8f, 1.2f);
+        Game.Run("wait 3");
+        Assert.NotEqual(volume, hum.volume);
+        Assert.InRange(hum.volume, 0.2f, 0.6f);
+    }
+
+    [Fact]
+    public void VolumeWeightFollowsDistanceAndDropsWhenBlocked()
+    {
+        Game.Live();
+        UnityEngine.Rendering.Volume volume = Game.Find<VolumeBlend>().targetVolume;
+        Game.Place(new Vector3(0, 0, 27.5f), 0);
+        Game.Run("wait 2");
+        Assert.True(volume.weight < 0.02f);
+        Object.FindObjectsOfType<AnimationTriger>().First(a => a.objectName == "Doorway").PerformAnim();
+        Game.Run("wait 3");
+        Assert.Equal(1 - (14.5f - 5) / 15, volume.weight, 2);
+        Game.Place(new Vector3(0, 0, 39.5f), 0);
+        Game.Run("wait 2");
+        Assert.Equal(0, volume.weight, 2);
     }
 }
