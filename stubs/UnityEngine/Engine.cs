@@ -182,15 +182,7 @@ namespace UnityEngine
             removals.RemoveAll(r => now + 1e-9 >= r.at);
             foreach ((Object target, double at) in due)
             {
-                if (target is GameObject o)
-                {
-                    Remove(o);
-                }
-                else if (target is Component c)
-                {
-                    c.destroyed = true;
-                    c.gameObject.components.Remove(c);
-                }
+                Remove((GameObject)target);
             }
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
@@ -239,7 +231,7 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active };
             Transform from = original.transform, to = copy.transform;
-            to.localPositionValue = from.localPositionValue;
+            to.localPosition = from.localPosition;
             to.localRotation = from.localRotation;
             to.givenEuler = from.givenEuler;
             to.localScale = from.localScale;

@@ -168,22 +168,16 @@ namespace UnityEngine
     {
         internal Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
-        internal Vector3 localPositionValue;
+        internal Vector3 localPosition;
         internal Quaternion localRotation = Quaternion.identity;
         // The Euler angles as given, read back unchanged.
         internal Vector3? givenEuler;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
-        public Vector3 localPosition
-        {
-            get => localPositionValue;
-            set => localPositionValue = value;
-        }
-
         public Vector3 position
         {
-            get => parent == null ? localPositionValue : parent.position + parent.rotation * localPositionValue;
-            set => localPositionValue = parent == null ? value : parent.rotation.Inverse * (value - parent.position);
+            get => parent == null ? localPosition : parent.position + parent.rotation * localPosition;
+            set => localPosition = parent == null ? value : parent.rotation.Inverse * (value - parent.position);
         }
 
         public Quaternion rotation

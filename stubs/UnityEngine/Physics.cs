@@ -9,7 +9,6 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public Transform transform;
-        public float distance;
     }
 
     public struct LayerMask
@@ -90,7 +89,7 @@ namespace UnityEngine
                     n[face] = v[face] > 0 ? -1 : 1;
                     nearest = enter;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + d * enter, normal = new Vector3(n[0], n[1], n[2]), transform = box.transform, distance = enter };
+                    hitInfo = new RaycastHit { point = origin + d * enter, normal = new Vector3(n[0], n[1], n[2]), transform = box.transform };
                 }
             }
             return found;
