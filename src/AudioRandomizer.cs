@@ -19,6 +19,7 @@ public class AudioRandomizer : MonoBehaviour
     void Start()
     {
         audioSource = GetComponent<AudioSource>();
+        Randomize();
     }
 
     void Update()

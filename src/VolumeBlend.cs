@@ -25,11 +25,11 @@ public class VolumeBlend : MonoBehaviour
         Vector3 targetDir = (targetVolume.transform.position - targetCamera.transform.position);
 
         // A hit on anything outside the volume's own hierarchy divides the weight by distance²/8,
-        // e.g. halving it at 4 units.
+        // e.g. halving it at 4 units; never by less than 1, so blocking never raises it.
         if(Physics.Raycast(targetCamera.transform.position, targetDir, out hit, Vector3.Distance(targetCamera.transform.position, targetVolume.transform.position)) && hit.transform.root != targetVolume.transform.root) 
         {
             Debug.DrawRay(targetCamera.transform.position, targetDir, Color.green, 5.0f);
-            target /= (Mathf.Pow(Vector3.Distance(targetVolume.transform.position, targetCamera.transform.position), 2) / 8);
+            target /= Mathf.Max(1, Mathf.Pow(Vector3.Distance(targetVolume.transform.position, targetCamera.transform.position), 2) / 8);
         }
         else
         {

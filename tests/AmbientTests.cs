@@ -68,7 +68,8 @@ public class AmbientTests
     public void VolumeWeightFollowsDistanceAndDropsWhenBlocked()
     {
         Game.Live();
-        UnityEngine.Rendering.Volume volume = Game.Find<VolumeBlend>().targetVolume;
+        VolumeBlend blend = Game.Find<VolumeBlend>();
+        UnityEngine.Rendering.Volume volume = blend.targetVolume;
         Game.Place(new Vector3(0, 0, 27.5f), 0);
         Game.Run("wait 2");
         Assert.True(volume.weight < 0.02f);
@@ -78,5 +79,12 @@ public class AmbientTests
         Game.Place(new Vector3(0, 0, 39.5f), 0);
         Game.Run("wait 2");
         Assert.Equal(0, volume.weight, 2);
+        // With no safe distance, a wall between the camera and a volume 2 units away keeps the
+        // weight at most 1.
+        blend.safeDistance = 0;
+        volume.transform.position = new Vector3(2.5f, 1.5f, 31);
+        Game.Place(new Vector3(2.5f, 0, 29), 0);
+        Game.Run("wait 2");
+        Assert.InRange(volume.weight, 0.9f, 1);
     }
 }

@@ -98,6 +98,7 @@ namespace UnityEngine
         public static float Exp(float power) => System.MathF.Exp(power);
         public static float Abs(float f) => System.MathF.Abs(f);
         public static float Sqrt(float f) => System.MathF.Sqrt(f);
+        public static float Max(float a, float b) => System.MathF.Max(a, b);
     }
 
     public struct Color
