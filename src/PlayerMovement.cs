@@ -126,24 +126,24 @@ public class PlayerMovement : MonoBehaviour
         transform.eulerAngles += new Vector3(0, Input.GetAxis("Mouse X"), 0);
 
         // Camera Bobbing
-        Vector2 clamp6 = new Vector2(-0.1f, 0.1f);
-        Vector2 clamp7 = new Vector2(-0.1f, 0.1f);
-        Vector2 clamp8 = new Vector2(-0.1f, 0.1f);
+        Vector2 sidewaysBobRange = new Vector2(-0.1f, 0.1f);
+        Vector2 verticalBobRange = new Vector2(-0.1f, 0.1f);
+        Vector2 forwardBobRange = new Vector2(-0.1f, 0.1f);
 
-        float divide3 = 5;
+        float bobVelocityDivisor = 5;
         // Camera Zoom
-        float clamp = Mathf.Clamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).x / divide3, clamp6.x, clamp6.y);
-        float clamp2 = Mathf.Clamp(attacedRigidbody.velocity.y / divide3, clamp7.x, clamp7.y);
-        float clamp3 = Mathf.Clamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).z / divide3, clamp8.x, clamp8.y);
+        float sidewaysBob = Mathf.Clamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).x / bobVelocityDivisor, sidewaysBobRange.x, sidewaysBobRange.y);
+        float verticalBob = Mathf.Clamp(attacedRigidbody.velocity.y / bobVelocityDivisor, verticalBobRange.x, verticalBobRange.y);
+        float forwardBob = Mathf.Clamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).z / bobVelocityDivisor, forwardBobRange.x, forwardBobRange.y);
 
         // Camera Tilt
-        float divide = 1;
+        float tiltVelocityDivisor = 1;
 
-        Vector2 clamp4 = new Vector2(-1f, 1f);
-        Vector2 clamp5 = new Vector2(-1f, 1f);
+        Vector2 sidewaysTilt = new Vector2(-1f, 1f);
+        Vector2 forwardTilt = new Vector2(-1f, 1f);
 
         // Called as (maxMin -1, speed 1), so tilt stays within ±0.5° with its sign flipped.
-        cameraHolder.localEulerAngles = new Vector3(SmoothSymetricalClamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).z / divide, clamp5.x, clamp5.y), 0, SmoothSymetricalClamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).x / divide, clamp4.x, clamp4.y));
+        cameraHolder.localEulerAngles = new Vector3(SmoothSymetricalClamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).z / tiltVelocityDivisor, forwardTilt.x, forwardTilt.y), 0, SmoothSymetricalClamp(-transform.InverseTransformDirection(attacedRigidbody.velocity).x / tiltVelocityDivisor, sidewaysTilt.x, sidewaysTilt.y));
     }
 
     void GroundCheck()
