@@ -45,14 +45,14 @@ public class AudioOcclusion : MonoBehaviour
 
             // Not normalized. The raycast uses only its direction, and the max distance stops at
             // the source.
-            Vector3 directionToAudioSourceNormalized = data.audioSourceComponent.transform.position - attachedCamera.transform.position;
+            Vector3 directionToAudioSource = data.audioSourceComponent.transform.position - attachedCamera.transform.position;
 
-            if (Physics.Raycast(attachedCamera.transform.position, directionToAudioSourceNormalized, out hit, Vector3.Distance(attachedCamera.transform.position, data.audioSourceComponent.transform.position)))
+            if (Physics.Raycast(attachedCamera.transform.position, directionToAudioSource, out hit, Vector3.Distance(attachedCamera.transform.position, data.audioSourceComponent.transform.position)))
             {
                 // A hit on the source's own hierarchy counts as a clear line.
                 if (hit.transform.root != data.audioSourceComponent.transform.root)
                 {
-                    Debug.DrawRay(attachedCamera.transform.position, directionToAudioSourceNormalized, Color.blue, 5);
+                    Debug.DrawRay(attachedCamera.transform.position, directionToAudioSource, Color.blue, 5);
                     // The occluded target is 500 / distance from this object. For example, at 10
                     // units it is 50 Hz.
                     data.audioLowPassFilterComponent.cutoffFrequency = Mathf.Lerp(data.audioLowPassFilterComponent.cutoffFrequency, 500f/Vector3.Distance(transform.position, data.audioSourceComponent.transform.position), Time.deltaTime * 4);
@@ -60,7 +60,7 @@ public class AudioOcclusion : MonoBehaviour
                 else
                 {
 
-                    Debug.DrawRay(attachedCamera.transform.position, directionToAudioSourceNormalized, Color.white, 5);
+                    Debug.DrawRay(attachedCamera.transform.position, directionToAudioSource, Color.white, 5);
                     data.audioLowPassFilterComponent.cutoffFrequency = Mathf.Lerp(data.audioLowPassFilterComponent.cutoffFrequency, data.origionalCutoffFreq, Time.deltaTime * 4);
                 }
 
@@ -68,7 +68,7 @@ public class AudioOcclusion : MonoBehaviour
             else
             {
                 // Nothing hit means unblocked, so the cutoff eases back to its value at Start.
-                Debug.DrawRay(attachedCamera.transform.position, directionToAudioSourceNormalized, Color.white, 5);
+                Debug.DrawRay(attachedCamera.transform.position, directionToAudioSource, Color.white, 5);
                 data.audioLowPassFilterComponent.cutoffFrequency = Mathf.Lerp(data.audioLowPassFilterComponent.cutoffFrequency, data.origionalCutoffFreq, Time.deltaTime * 4);
             }
         }
